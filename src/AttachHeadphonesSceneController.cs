@@ -38,6 +38,7 @@ public class AttachHeadphonesSceneController : MonoBehaviour
         {
             PreTestView.SetActive(false);
             PostTestView.SetActive(true);
+            GlobalSettings.PassedHeadphoneCheck = true;
             // Needs NetworkedMonkey set by an earlier scene, or this throws.
             GlobalSettings.NetworkedMonkey.SetAsReadyForScene("Intro_4_Simplified_Menu");
         }

@@ -132,8 +132,8 @@ public class LobbySceneController : MonoBehaviour {
         ((LobbyManager)NetworkManager.singleton).OnClientDisconnectInLobbyHandler += OnClientDisconnect;
 
         // Shows an error left over from a disconnect in an earlier scene, then clears it so it
-        // shows once. A null value also passes this test.
-        if (GlobalSettings.NetworkError != string.Empty)
+        // shows once.
+        if (!string.IsNullOrEmpty(GlobalSettings.NetworkError))
         {
             MessagePanel.SetActive(true);
             MessagePanelText.text = GlobalSettings.NetworkError;
