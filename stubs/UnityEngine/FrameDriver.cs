@@ -136,11 +136,6 @@ namespace UnityEngine
 
     public static class Time
     {
-        public static float time
-        {
-            get { return (float)FrameDriver.time; }
-        }
-
         public static float deltaTime
         {
             get { return FrameDriver.FrameTime; }
@@ -209,7 +204,6 @@ namespace UnityEngine
     public static class SleepTimeout
     {
         public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public static class Debug

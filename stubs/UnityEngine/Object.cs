@@ -41,11 +41,6 @@ namespace UnityEngine
             return map[original];
         }
 
-        public static Object Instantiate(Object original)
-        {
-            return Instantiate(original, null);
-        }
-
         public static T Instantiate<T>(T original, Transform parent = null) where T : Object
         {
             return (T)Instantiate((Object)original, parent);
@@ -146,11 +141,6 @@ namespace UnityEngine
         public T GetComponent<T>()
         {
             return gameObject.GetComponent<T>();
-        }
-
-        public T[] GetComponents<T>()
-        {
-            return gameObject.components.OfType<T>().ToArray();
         }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)

@@ -87,10 +87,7 @@ namespace UnityEngine.UI
         protected enum SelectionState
         {
             Normal,
-            Highlighted,
-            Pressed,
-            Selected,
-            Disabled
+            Pressed
         }
 
         protected virtual void Start()
