@@ -313,11 +313,7 @@ namespace UnityEngine.Networking
         {
             var player = players.First(p => p.connection == conn);
             players.Remove(player);
-            Destroy(player.lobbyPlayer.gameObject);
-            if (player.gamePlayer != null)
-            {
-                Destroy(player.gamePlayer);
-            }
+            DestroyObjects(player);
             OnLobbyServerDisconnect(conn);
         }
 
@@ -329,14 +325,7 @@ namespace UnityEngine.Networking
 
         public override void OnStopClient()
         {
-            foreach (var player in players)
-            {
-                Destroy(player.lobbyPlayer.gameObject);
-                if (player.gamePlayer != null)
-                {
-                    Destroy(player.gamePlayer);
-                }
-            }
+            players.ForEach(DestroyObjects);
             players.Clear();
         }
 
@@ -373,6 +362,15 @@ namespace UnityEngine.Networking
             if (conn == localConnection)
             {
                 StartLocalPlayer(lobbyPlayer.gameObject);
+            }
+        }
+
+        private static void DestroyObjects(Player player)
+        {
+            Destroy(player.lobbyPlayer.gameObject);
+            if (player.gamePlayer != null)
+            {
+                Destroy(player.gamePlayer);
             }
         }
 
