@@ -22,6 +22,7 @@ public class ChallengeGroupController : MonoBehaviour
         foreach (var challenge in challengeGroup.Challenges)
         {
             var name = Instantiate(ChallengeName, ChallengeGroup);
+            name.gameObject.SetActive(true);
             name.GetChild(0).GetComponent<Text>().text = string.Format("   {0}", challenge.FriendlyName);
         }
     }

@@ -241,9 +241,6 @@ public class LobbySceneController : MonoBehaviour {
     {
         Debug.Log($"In OnWifiHostMessageReceived({fromAddress}, {data})");
 
-        // Stops listening after the first message, even when it is for another room.
-        StartCoroutine(StopNetworkDiscoveryBroadcastAfterDelay());
-
         // Assumes the payload holds at least six characters; a shorter one throws here.
         var buildNumberFromHost = data.Substring(6);
         var roomFromHost = data.Substring(0, 6);
@@ -253,6 +250,9 @@ public class LobbySceneController : MonoBehaviour {
         {
             return;
         }
+
+        // Stops listening once this room's host answers.
+        StartCoroutine(StopNetworkDiscoveryBroadcastAfterDelay());
 
         if (string.Equals(buildNumberFromHost, GlobalSettings.BuildNumber, StringComparison.OrdinalIgnoreCase) == false)
         {

@@ -14,6 +14,8 @@ public class SenSenseButton : Button
     private AudioClip _audioClip;
     public Image ClickFlash;
     private float _timer;
+    private Coroutine _clickFlash;
+    private Coroutine _imageChange;
 
     protected override void Start()
     {
@@ -24,9 +26,10 @@ public class SenSenseButton : Button
     public override void OnPointerClick(PointerEventData eventData)
     {
         base.OnPointerClick(eventData);
-        // Stops a running image swap too, since both coroutines share _timer.
-        StopAllCoroutines();
-        StartCoroutine(ShowClickFlash(0.2f));
+        // Restarts only the flash, so a running image swap still ends on its new sprite.
+        if (_clickFlash != null)
+            StopCoroutine(_clickFlash);
+        _clickFlash = StartCoroutine(ShowClickFlash(0.2f));
 
         // The click sound is muted only for deaf players inside challenge scenes.
         if (!ChallengeManager.ChallengeKeys.Contains(SceneManager.GetActiveScene().name) 
@@ -58,8 +61,9 @@ public class SenSenseButton : Button
 
     public void ChangeImageAnimation(Sprite newImage)
     {
-        StopAllCoroutines();
-        StartCoroutine(ChangeImageAnimationInternal(newImage, 0.25f));
+        if (_imageChange != null)
+            StopCoroutine(_imageChange);
+        _imageChange = StartCoroutine(ChangeImageAnimationInternal(newImage, 0.25f));
     }
 
     /// <summary>

@@ -92,20 +92,24 @@ public class ShapeDetector : MonoBehaviour
 			// negative angles in range, so -90 degrees gives -2+8=6, down.
 			directionCode = (Mathf.RoundToInt(angle / (2 * pi) * 8) + 8) % 8;
 		}
-		// direction is diagonal
+		// direction is straight up, down, right or left
 		else if (currentDirection % 2 == 0)
 		{
-			// Even index is diagonal on the numpad, so only the four axis sectors (even codes) can
-			// come out here.
+			// Even digits are straight on the numpad; the four axis sectors, 90 degrees wide, keep
+			// the stroke's way while it stays within 45 degrees of it.
 			directionCode = (Mathf.RoundToInt(angle / (2 * pi) * 4) + 4) % 4 * 2;
 		}
-		// direction is straight up, down, right or left
+		// direction is diagonal
 		else
 		{
-			// Shifting by 45 degrees yields only diagonal sectors (odd codes) after a straight
-			// stroke, so a turn always swaps kind.
+			// Shifting by 45 degrees gives the four diagonal sectors, which do the same for a
+			// diagonal stroke.
 			directionCode = (Mathf.RoundToInt((angle - pi / 4) / (2 * pi) * 4) + 4) % 4 * 2 + 1;
 		}
+
+		// a turn snaps to the nearest of all eight sectors, so straight and diagonal strokes mix
+		if (DirectionMap[directionCode] != currentDirection)
+			directionCode = (Mathf.RoundToInt(angle / (2 * pi) * 8) + 8) % 8;
 
 		// returns the direction code
 		return DirectionMap[directionCode];

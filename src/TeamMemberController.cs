@@ -15,6 +15,9 @@ public class TeamMemberController : MonoBehaviour
 
     void Start()
     {
+        // The source kept from an earlier visit gives way to this scene's.
+        if (GlobalSettings.AudioSource != null)
+            Destroy(GlobalSettings.AudioSource.gameObject);
         GlobalSettings.Reset();
         GlobalSettings.AudioSource = AudioSource;
         // The AudioSource component is passed, so the GameObject it sits on is the one kept across

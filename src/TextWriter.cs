@@ -39,7 +39,8 @@ public class TextWriter : MonoBehaviour
     {
         Text.text = string.Empty;
         NextMessageButton.onClick.AddListener(Next);
-        FastForwardMessageButton.onClick.AddListener(FastForward);
+        if (FastForwardMessageButton != null)
+            FastForwardMessageButton.onClick.AddListener(FastForward);
         PreviousMessageButton.onClick.AddListener(Previous);
         QuitButton.onClick.AddListener(() => StartCoroutine(InvokeAfterClick(OnSkipButton)));
     }
@@ -84,14 +85,15 @@ public class TextWriter : MonoBehaviour
         if (_currentIndex >= 0 &&  Text.text != _messages[_currentIndex])
         {
             Text.text = _messages[_currentIndex];
+            SetNavigationButtonVisibility(true);
         }
         else
         {            
             _currentIndex++;
             // Moving past the last message ends the sequence instead of indexing out of range.
             StartCoroutine(_currentIndex == _messages.Count ? InvokeAfterClick(OnFinishedWritingAllText) : MakeTextAppear(_messages[_currentIndex]));
+            SetNavigationButtonVisibility(false);
         }
-        SetNavigationButtonVisibility(false);
     }
 
     //fast-forward to the full length of message1 before ceasing the coroutine.
@@ -158,6 +160,9 @@ public class TextWriter : MonoBehaviour
                 i += stackTagLength.Last();
                 stackTagLength.RemoveAt(stackTagLength.Count - 1);
             }
+            // A closing tag at the very end leaves nothing more to reveal.
+            if (i >= textToAppear.Length)
+                break;
             var sb = new System.Text.StringBuilder();
             // Everything after the cursor stays in the string as fully transparent colour so the
             // layout of the final text is fixed from the first frame and words never jump between

@@ -58,6 +58,8 @@ public class ComponentTests : GameTest
             "a<b>cd</b>e<color=#ffffff00></color>",
             "a<b>cd</b>e"
         }, seen);
+        Run("click NextMessageButton", "wait 1");
+        Assert.Equal("<size=40>f</size>", TextOf("Text"));
     }
 
     [Fact]
@@ -67,6 +69,7 @@ public class ComponentTests : GameTest
         Find<SimplifiedMenuController>("Canvas").TextWriterPanel.SetupText(new List<string> { "first", "second" });
         Run("click TipsButton", "click NextMessageButton");
         Assert.Equal("first", TextOf("Text"));
+        Assert.True(Find<Image>("NextMessageButton").enabled);
         Run("click NextMessageButton");
         Assert.NotEqual("second", TextOf("Text"));
         Run("click FastForwardMessageButton");
@@ -84,6 +87,19 @@ public class ComponentTests : GameTest
         Assert.True(Shown("TextWriterPanel"));
         Run("wait 0.1");
         Assert.False(Shown("TextWriterPanel"));
+
+        var root = Hidden("WriterWithoutFastForward");
+        var writer = root.AddComponent<TextWriter>();
+        writer.Text = Make<Text>(root);
+        writer.NextMessageButton = Make<Button>(root);
+        writer.PreviousMessageButton = Make<Button>(root);
+        writer.QuitButton = Make<Button>(root);
+        var skipped = false;
+        writer.OnSkipButton += () => skipped = true;
+        root.SetActive(true);
+        writer.QuitButton.onClick.Invoke();
+        Run("wait 0.2");
+        Assert.True(skipped);
     }
 
     [Fact]
@@ -108,6 +124,12 @@ public class ComponentTests : GameTest
         Touch(650, -50, TouchPhase.Moved);
         Touch(650, -50, TouchPhase.Ended);
         Assert.Equal("93", codes.Last());
+
+        Touch(0, 0, TouchPhase.Began);
+        Touch(0, 400, TouchPhase.Moved);
+        Touch(400, 630, TouchPhase.Moved);
+        Touch(400, 630, TouchPhase.Ended);
+        Assert.Equal("89", codes.Last());
     }
 
     [Fact]
@@ -243,6 +265,7 @@ public class ComponentTests : GameTest
         Assert.False(controller.ChallengeName.gameObject.activeSelf);
         Assert.Equal(3, controller.ChallengeGroup.childCount);
         Assert.Equal("   Simple Code", controller.ChallengeGroup.GetChild(2).GetChild(0).GetComponent<Text>().text);
+        Assert.True(controller.ChallengeGroup.GetChild(2).gameObject.activeInHierarchy);
     }
 
     [Fact]
@@ -277,6 +300,7 @@ public class ComponentTests : GameTest
         var flipped = new Sprite { name = "Flipped" };
         key.ChangeImageAnimation(flipped);
         Run("wait 0.4");
+        key.OnPointerClick(new PointerEventData());
         Assert.NotSame(flipped, key.GetComponent<ButtonWithImage>().Icon.sprite);
         Run("wait 0.6");
         Assert.Same(flipped, key.GetComponent<ButtonWithImage>().Icon.sprite);

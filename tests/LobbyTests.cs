@@ -69,15 +69,16 @@ public class LobbyTests : GameTest
     [Fact]
     public void JoinWifiTeamByCodeJoinsTheBroadcaster()
     {
-        Run("click ChooseTeamMember", "click PlayButton", "broadcast 2123451.1", "broadcast 3999991.1");
+        Run("click ChooseTeamMember", "click PlayButton", "broadcast 3999991.1");
         Type("21234");
         Assert.False(Shown("TeamCodeViewController"));
         Type("5");
         Assert.Contains("Looking for <b>Wifi</b>", TextOf("TeamCodingHeadingText"));
-        Assert.True(Discovery.isClient);
         Assert.Equal("", TextOf("CodeText"));
 
         Run("wait 1.2");
+        Assert.True(Discovery.isClient);
+        Run("broadcast 2123451.1", "wait 1");
         Assert.Contains("<b>Wifi</b> game joined", TextOf("TeamCodingHeadingText"));
         Assert.True(NetworkClient.active);
         Assert.Equal("localhost", NetworkManager.singleton.networkAddress);

@@ -277,6 +277,11 @@ namespace UnityEngine
             return coroutine;
         }
 
+        public void StopCoroutine(Coroutine coroutine)
+        {
+            coroutine.done = true;
+        }
+
         public void StopAllCoroutines()
         {
             foreach (var coroutine in FrameDriver.coroutines.Where(c => c.owner == this))
