@@ -81,6 +81,9 @@ public class ShapeDetector : MonoBehaviour
 	{
 		float pi     = 3.1415927f;
 		float angle  = Mathf.Atan2(current.y - previous.y, current.x - previous.x);
+		// Nearest of eight 45-degree sectors; adding 8 keeps negative angles in range, so -90
+		// degrees gives -2+8=6, down.
+		int nearestSector = (Mathf.RoundToInt(angle / (2 * pi) * 8) + 8) % 8;
 
 		// calculates the direction code
 		int directionCode;
@@ -88,9 +91,8 @@ public class ShapeDetector : MonoBehaviour
 		// direction have not decided so we will guess it
 		if (currentDirection == 5)
 		{
-			// Undecided stroke snaps to the nearest of eight 45-degree sectors; adding 8 keeps
-			// negative angles in range, so -90 degrees gives -2+8=6, down.
-			directionCode = (Mathf.RoundToInt(angle / (2 * pi) * 8) + 8) % 8;
+			// Undecided stroke snaps to the nearest sector.
+			directionCode = nearestSector;
 		}
 		// direction is straight up, down, right or left
 		else if (currentDirection % 2 == 0)
@@ -109,7 +111,7 @@ public class ShapeDetector : MonoBehaviour
 
 		// a turn snaps to the nearest of all eight sectors, so straight and diagonal strokes mix
 		if (DirectionMap[directionCode] != currentDirection)
-			directionCode = (Mathf.RoundToInt(angle / (2 * pi) * 8) + 8) % 8;
+			directionCode = nearestSector;
 
 		// returns the direction code
 		return DirectionMap[directionCode];
