@@ -28,10 +28,8 @@ public class Line
     /// </summary>
     public void MoveTo(Vector2 p1, Vector2 p2)
     {
-        var point1 = p1;
-        var point2 = p2;
-        var length = (point2 - point1).magnitude;
-        var angle = Vector2.SignedAngle(Vector2.right, point2 - point1);
+        var length = (p2 - p1).magnitude;
+        var angle = Vector2.SignedAngle(Vector2.right, p2 - p1);
 
         rectTransform.anchoredPosition = p1;
         rectTransform.sizeDelta = new Vector2(length, rectTransform.sizeDelta.y);

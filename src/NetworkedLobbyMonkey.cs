@@ -19,9 +19,7 @@ public class NetworkedLobbyMonkey : NetworkBehaviour {
     /// </summary>
     public override bool OnSerialize(NetworkWriter writer, bool forceAll)
     {
-        bool wroteSomething = default;
-
-        return wroteSomething;
+        return false;
     }
 
     public override void OnDeserialize(NetworkReader reader, bool initialState)

@@ -48,8 +48,8 @@ public class PuzzleFailedController : NetworkBehaviour
         MenuButton.onClick.AddListener(() => { ChangeScene("Intro_4_Simplified_Menu"); });
         ReplayPuzzleButton.onClick.AddListener(Replay);
 
-        // Difficulty value 0 gets the gentler remarks.
-        if ((int) ChallengeManager.CurrentDifficulty == 0)
+        // Easy gets the gentler remarks.
+        if (ChallengeManager.CurrentDifficulty == Difficulty.Easy)
             Tip.text = KindFailedRemarks.SelectRandomElement();
         else
             Tip.text = FailedRemarks.SelectRandomElement();

@@ -48,7 +48,7 @@ public class PuzzleSolvedController : NetworkBehaviour
         MenuButton.onClick.AddListener(() => { GlobalSettings.NetworkedMonkey.RequestScene("Intro_4_Simplified_Menu"); });
         ReplayPuzzleButton.onClick.AddListener(() => { GlobalSettings.NetworkedMonkey.RequestChallenge(ChallengeManager.CurrentChallengeId, ChallengeManager.CurrentDifficulty); });
 
-        if ((int) ChallengeManager.CurrentDifficulty == 0)
+        if (ChallengeManager.CurrentDifficulty == Difficulty.Easy)
             Tip.text = HelpfulSolvedTips.SelectRandomElement();
         else
             Tip.text = SolvedTips.SelectRandomElement();

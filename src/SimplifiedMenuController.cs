@@ -56,8 +56,7 @@ public class SimplifiedMenuController : MonoBehaviour
         {
             var menuChallengeColumn = Instantiate(Column, ButtonContainer);
             menuChallengeColumn.gameObject.SetActive(true);
-            var j = i;
-            var key = ChallengeManager.ChallengeKeys[j];
+            var key = ChallengeManager.ChallengeKeys[i];
             var bestTime = userData.GetBestTime(key);
             menuChallengeColumn.SetupColumn(i, ChallengeManager.Challenges[key], bestTime);
             menuChallengeColumn.OnTriedToAccessUnpaidForLevel += () => { BuyPanel.SetActive(true); };
@@ -72,7 +71,7 @@ public class SimplifiedMenuController : MonoBehaviour
         var scrollerWidth = ((RectTransform) MenuScrollRect.transform).rect.width;
         // Centres the current challenge; an IndexOf result of -1 for an unknown id is treated like
         // the first column.
-        var buttonContainerX = ButtonContainer.localPosition.x - 190 + ((RectTransform) MenuScrollRect.transform).rect.width / 2 - 300 * (currentChallengeIndex + 1);
+        var buttonContainerX = ButtonContainer.localPosition.x - 190 + scrollerWidth / 2 - 300 * (currentChallengeIndex + 1);
         // Clamped so the view never scrolls past the first column or beyond finalX at the end.
         buttonContainerX = Mathf.Min(buttonContainerX, -scrollerWidth / 2);
         buttonContainerX = Mathf.Max(buttonContainerX, -finalX + scrollerWidth / 2);
