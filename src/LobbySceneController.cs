@@ -242,8 +242,8 @@ public class LobbySceneController : MonoBehaviour {
         Debug.Log($"In OnWifiHostMessageReceived({fromAddress}, {data})");
 
         // Assumes the payload holds at least six characters; a shorter one throws here.
-        var buildNumberFromHost = data.Substring(6);
-        var roomFromHost = data.Substring(0, 6);
+        var buildNumberFromHost = data.Substring(CodeLength);
+        var roomFromHost = data.Substring(0, CodeLength);
 
         // Broadcasts for other rooms are ignored.
         if (string.Equals(roomFromHost, _roomName, StringComparison.OrdinalIgnoreCase) == false)
@@ -335,7 +335,7 @@ public class LobbySceneController : MonoBehaviour {
 
         Debug.Log("Successfully listed matches. First match: " + matchList[0]);
         // Characters after the six-digit room are the host's build number.
-        var buildNumberFromHost = matchList[0].name.Substring(6);
+        var buildNumberFromHost = matchList[0].name.Substring(CodeLength);
 
         if (string.Equals(buildNumberFromHost, GlobalSettings.BuildNumber, StringComparison.OrdinalIgnoreCase) == false)
         {

@@ -46,7 +46,7 @@ public class SenSenseButton : Button
     {
         base.DoStateTransition(state, instant);
 
-        transform.localScale = state == SelectionState.Pressed ? new Vector3(0.95f, 0.95f, 0.95f) : new Vector3(1f, 1f, 1f);
+        transform.localScale = state == SelectionState.Pressed ? new Vector3(0.95f, 0.95f, 0.95f) : Vector3.one;
 
         //default transition is super glintchy so I imitate it.
     }

@@ -79,11 +79,10 @@ public class ShapeDetector : MonoBehaviour
 
 	private static int GetDirection(Vector2 previous, Vector2 current, int currentDirection)
 	{
-		float pi     = 3.1415927f;
-		float angle  = Mathf.Atan2(current.y - previous.y, current.x - previous.x);
+		float angle = Mathf.Atan2(current.y - previous.y, current.x - previous.x);
 		// Nearest of eight 45-degree sectors; adding 8 keeps negative angles in range, so -90
 		// degrees gives -2+8=6, down.
-		int nearestSector = (Mathf.RoundToInt(angle / (2 * pi) * 8) + 8) % 8;
+		int nearestSector = (Mathf.RoundToInt(angle / (2 * Mathf.PI) * 8) + 8) % 8;
 
 		// calculates the direction code
 		int directionCode;
@@ -99,14 +98,14 @@ public class ShapeDetector : MonoBehaviour
 		{
 			// Even digits are straight on the numpad; the four axis sectors, 90 degrees wide, keep
 			// the stroke's way while it stays within 45 degrees of it.
-			directionCode = (Mathf.RoundToInt(angle / (2 * pi) * 4) + 4) % 4 * 2;
+			directionCode = (Mathf.RoundToInt(angle / (2 * Mathf.PI) * 4) + 4) % 4 * 2;
 		}
 		// direction is diagonal
 		else
 		{
 			// Shifting by 45 degrees gives the four diagonal sectors, which do the same for a
 			// diagonal stroke.
-			directionCode = (Mathf.RoundToInt((angle - pi / 4) / (2 * pi) * 4) + 4) % 4 * 2 + 1;
+			directionCode = (Mathf.RoundToInt((angle - Mathf.PI / 4) / (2 * Mathf.PI) * 4) + 4) % 4 * 2 + 1;
 		}
 
 		// a turn snaps to the nearest of all eight sectors, so straight and diagonal strokes mix
