@@ -204,7 +204,7 @@ public class NetworkedMonkey : NetworkBehaviour, INetworkedMonkey
     }  
     #endregion
 
-    #region CheckSyncReady2
+    #region RequestMonkeyType
     [ClientCallback]
     public void RequestMonkeyType(MonkeyType monkeyType)
     {
