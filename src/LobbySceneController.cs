@@ -21,7 +21,7 @@ public class LobbySceneController : MonoBehaviour {
     /// <summary>
     /// Digits after the transport prefix: 5.
     /// </summary>
-    private const int FirstDigitCutOff = (CodeLength - 1);
+    private const int FirstDigitCutOff = CodeLength - 1;
 
     private const string CheckInternetConnectionMessage =
         "Please check your internet connection and try again." +
@@ -164,8 +164,8 @@ public class LobbySceneController : MonoBehaviour {
 
         // 10^5 = 100000, so the code is 0-99999, zero-padded to five digits, e.g. prefix 3 with 42
         // gives "300042".
-        var rand = Enumerable.Repeat(10, (FirstDigitCutOff)).Aggregate(1, (a, b) => a * b);
-        var code = UnityEngine.Random.Range(0, rand).ToString().PadLeft(FirstDigitCutOff, '0');
+        var codeUpperBound = Enumerable.Repeat(10, FirstDigitCutOff).Aggregate(1, (a, b) => a * b);
+        var code = UnityEngine.Random.Range(0, codeUpperBound).ToString().PadLeft(FirstDigitCutOff, '0');
         _roomName = string.Format("{0}{1}", connectionPrefix, code);
 
         if (connectionType == ConnectionType.Wifi)
