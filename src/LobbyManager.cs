@@ -23,11 +23,9 @@ class LobbyManager : NetworkLobbyManager {
 		if (SceneManager.GetActiveScene().name != lobbyScene)
 		{
 			NetworkManager.singleton.StopHost();
-			GlobalSettings.NetworkError = string.Empty
-				+ $"One of you collaborators has quit or lost their connection." +
-				$"\n\nIf this was not intentional, please check signal strength."+
-				$"\n\n<size=40>(SenSense does not send or receive a lot of data, but does require a steady connection at all times.)</size>"
-				+ string.Empty;
+			GlobalSettings.NetworkError = "One of you collaborators has quit or lost their connection." +
+				"\n\nIf this was not intentional, please check signal strength." +
+				"\n\n<size=40>(SenSense does not send or receive a lot of data, but does require a steady connection at all times.)</size>";
 		}
 		else
 		{
@@ -56,11 +54,9 @@ class LobbyManager : NetworkLobbyManager {
 		}
 		else
 		{
-			GlobalSettings.NetworkError = string.Empty
-				+ $"One of you collaborators has quit or lost their connection."
-				+ $"\n\nIf this was not intentional, please check signal strength."
-				+ $"\n\n<size=40>(SenSense does not send or receive a lot of data, but does require a steady connection at all times.)</size>"
-				+ string.Empty;
+			GlobalSettings.NetworkError = "One of you collaborators has quit or lost their connection."
+				+ "\n\nIf this was not intentional, please check signal strength."
+				+ "\n\n<size=40>(SenSense does not send or receive a lot of data, but does require a steady connection at all times.)</size>";
 		}
 	}
 

@@ -5,8 +5,7 @@ using UnityEngine;
 /// Closes itself on skip or on finishing. It restarts the messages each time it is enabled, so
 /// SetupText must run before activation.
 /// </summary>
-public class
-    TextWriterPanel : MonoBehaviour
+public class TextWriterPanel : MonoBehaviour
 {
     public TextWriter TextWriter;
 
